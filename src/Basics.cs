@@ -1,0 +1,22 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Demo of two equivalent ways to tween a Transform: the DOMove shortcut and the generic DOTween.To
+/// getter/setter form.
+/// </summary>
+public class Basics : MonoBehaviour
+{
+    public Transform cubeA;
+    public Transform cubeB;
+
+    void Start()
+    {
+        DOTween.Init(false, true, LogBehaviour.ErrorsOnly);
+
+        cubeA.DOMove(new Vector3(-2, 2, 0), 1).SetRelative().SetLoops(-1, LoopType.Yoyo);
+
+        DOTween.To(() => cubeB.position, x => cubeB.position = x, new Vector3(-2, 2, 0), 1).SetRelative().SetLoops(-1, LoopType.Yoyo);
+    }
+
+}

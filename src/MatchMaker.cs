@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Networking.Match;
+using UnityEngine.Networking.Types;
+
+
+/// <summary>
+/// Lists online matches and joins one with a free slot, or creates its own and keeps listing until
+/// matched.
+/// </summary>
+public class MatchMaker : NetworkBehaviour {
+
+	NetworkMatch networkMatch;
+
+	bool matchCreated;
+	/// <summary>
+	/// Starts at ulong.MaxValue so no listed match equals it before this client creates one.
+	/// </summary>
+	NetworkID networkId = (NetworkID)ulong.MaxValue;
+	[SyncVar]
+	public bool matched;
+
+	void Awake()
+	{
+		networkMatch = gameObject.AddComponent<NetworkMatch>();
+	}
+
+	void Start () {
+		listMatches();
+	}
+
+	void listMatches()
+	{
+		// Lists from page 0 with up to 100 results, with an empty name filter.
+		networkMatch.ListMatches(0, 100, "", OnMatchListReceived);
+	}
+
+	void createMatch()
+	{
+		int u17randomnumber = Random.Range (0, 99999999);
+		networkMatch.CreateMatch("Game"+u17randomnumber, 2, true, "" , OnMatchCreated);
+	}
+
+	void OnMatchCreated(CreateMatchResponse response)
+	{
+		Debug.Log("Creation Success: " + response.success);
+
+		if (response.success)
+		{
+			matchCreated = true;
+			networkId = response.networkId;
+		}
+	}
+
+	void OnMatchListReceived(ListMatchResponse response)
+	{
+		Debug.Log("List Success: " + response.success);
+		// This reads matches.Count before the null check just below it.
+		Debug.Log("List Matches: " + response.matches.Count);
+		if (response.success && response.matches != null)
+		{
+			foreach (MatchDesc match in response.matches)
+			{
+				// Skips full matches and the match this client created itself.
+				if (match.currentSize < 2 && match.networkId != networkId)
+				{
+					Debug.Log("Joining Match: " + match.networkId);
+					// Set before the join answer arrives, so listing stops even if the join then
+					// fails.
+					matched = true;
+					networkMatch.JoinMatch(match.networkId, "", OnMatchJoined);
+					break;
+				}
+			}
+		}
+
+		// Creates at most one match, then relists, polling until another client's match shows up.
+		if (!matched)
+		{
+			if (!matchCreated)
+			{
+				createMatch();
+			}
+			listMatches();
+		}
+	}
+
+	void OnMatchJoined(JoinMatchResponse response)
+	{
+		Debug.Log("Matched: " + response.success);
+		if (response.success)
+		{
+			matched = true;
+		}
+	}
+
+}
