@@ -271,8 +271,7 @@ namespace UnityEngine {
 		// Destroys every scene object but those kept on load, then builds the scene and wakes it.
 		public static void Load (int buildIndex) {
 			foreach (GameObject o in scene) if (!o.kept) Object.Destroy(o);
-			scene.RemoveAll(o => o.destroyed);
-			coroutines.RemoveAll(c => c.owner.gameObject.destroyed);
+			Sweep();
 			int before = scene.Count;
 			building = true;
 			scenes[buildIndex]();
@@ -294,10 +293,15 @@ namespace UnityEngine {
 			}
 			foreach (MonoBehaviour behaviour in live) if (!behaviour.gameObject.destroyed) behaviour.Send("Update");
 			foreach (Coroutine coroutine in coroutines.ToList()) if (coroutine.due && !coroutine.owner.gameObject.destroyed) coroutine.Step();
-			coroutines.RemoveAll(c => c.done || c.owner.gameObject.destroyed);
-			scene.RemoveAll(o => o.destroyed);
+			Sweep();
 			if (load >= 0) Load(load);
 			load = -1;
+		}
+
+		// Removes what was destroyed, with its coroutines, and the coroutines that have ended.
+		static void Sweep () {
+			coroutines.RemoveAll(c => c.done || c.owner.gameObject.destroyed);
+			scene.RemoveAll(o => o.destroyed);
 		}
 
 		internal static void Wake (int from) {
