@@ -41,7 +41,9 @@ public static class Program {
 		manager.arrowPrefab = Prefab("Arrow");
 		manager.arrowPrefab.AddComponent<SpriteRenderer>();
 		manager.arrowPrefab.AddComponent<ArrowAnimation>();
+		// The template stays inactive: CloudGenerator activates its copies.
 		GameObject cloud = Prefab("Cloud");
+		cloud.SetActive(false);
 		cloud.AddComponent<SpriteRenderer>();
 		cloud.AddComponent<cloudBehaviour>();
 		new GameObject("CloudGenerator").AddComponent<CloudGenerator>().cloud = cloud;

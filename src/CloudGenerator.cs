@@ -38,6 +38,7 @@ public class CloudGenerator : MonoBehaviour {
 				int newCloudsNum = 20;
 				for (int j = 0; j < newCloudsNum; j++) {
 					GameObject incomingCloud = Instantiate (cloud);
+					incomingCloud.SetActive(true);
 					incomingCloud.GetComponent<cloudBehaviour> ().speed=2f;
 					// Brightness falls as 1/sqrt(painfulness); painfulness 4 gives grey at half
 					// brightness.
