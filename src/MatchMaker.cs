@@ -51,13 +51,13 @@ public class MatchMaker : NetworkBehaviour {
 			matchCreated = true;
 			networkId = response.networkId;
 		}
+		listMatches();
 	}
 
 	void OnMatchListReceived(ListMatchResponse response)
 	{
 		Debug.Log("List Success: " + response.success);
-		// This reads matches.Count before the null check just below it.
-		Debug.Log("List Matches: " + response.matches.Count);
+		Debug.Log("List Matches: " + (response.matches != null ? response.matches.Count : 0));
 		if (response.success && response.matches != null)
 		{
 			foreach (MatchDesc match in response.matches)
@@ -66,8 +66,8 @@ public class MatchMaker : NetworkBehaviour {
 				if (match.currentSize < 2 && match.networkId != networkId)
 				{
 					Debug.Log("Joining Match: " + match.networkId);
-					// Set before the join answer arrives, so listing stops even if the join then
-					// fails.
+					// Set before the join answer arrives, so listing stops while joining; a failed join
+					// clears it and lists again.
 					matched = true;
 					networkMatch.JoinMatch(match.networkId, "", OnMatchJoined);
 					break;
@@ -75,14 +75,18 @@ public class MatchMaker : NetworkBehaviour {
 			}
 		}
 
-		// Creates at most one match, then relists, polling until another client's match shows up.
+		// Creates at most one match and relists once it is answered, so its networkId is known;
+		// polls until another client's match shows up.
 		if (!matched)
 		{
 			if (!matchCreated)
 			{
 				createMatch();
 			}
-			listMatches();
+			else
+			{
+				listMatches();
+			}
 		}
 	}
 
@@ -92,6 +96,11 @@ public class MatchMaker : NetworkBehaviour {
 		if (response.success)
 		{
 			matched = true;
+		}
+		else
+		{
+			matched = false;
+			listMatches();
 		}
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 using UnityEngine;
@@ -138,6 +139,7 @@ public class GameTests {
 		Assert.Equal(80, clouds().Length);
 		Assert.Equal(0.5f, clouds().Last().GetComponent<SpriteRenderer>().color.r, 3);
 		Assert.All(clouds(), c => Assert.Equal(0.5f, c.GetComponent<cloudBehaviour>().speed));
+		Assert.All(clouds(), c => Assert.True(c.transform.position.y > 2));
 
 		Transform cloud = clouds()[0].transform;
 		int nearer = 0, back = 0;
@@ -216,5 +218,20 @@ public class GameTests {
 		new GameObject("Observer").AddComponent<NetworkMatch>().ListMatches(0, 100, "", r => matches = r.matches);
 		Run(0.1f);
 		Assert.Equal(2, matches.Single(m => m.networkId.ToString() == joined).currentSize);
+	}
+
+	[Fact]
+	public void AFailedListOrARefusedJoinIsFollowedByAnotherList () {
+		Engine.Load(3);
+		// Machine3 tries the match that Machine2 has just joined.
+		new GameObject("Machine3").AddComponent<MatchMaker>();
+		string log = Run(1);
+		Assert.Contains("List Success", log.Substring(log.IndexOf("Matched: False")));
+		Assert.False(GameObject.Find("Machine3").GetComponent<MatchMaker>().matched);
+
+		MatchMaker maker = GameObject.Find("Machine1").GetComponent<MatchMaker>();
+		maker.matched = false;
+		typeof(MatchMaker).GetMethod("OnMatchListReceived", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(maker, new object[] { new ListMatchResponse() });
+		Assert.Contains("List Success", Run(0.1f));
 	}
 }
