@@ -38,8 +38,8 @@ public class MatchMaker : NetworkBehaviour {
 
 	void createMatch()
 	{
-		int u17randomnumber = Random.Range (0, 99999999);
-		networkMatch.CreateMatch("Game"+u17randomnumber, 2, true, "" , OnMatchCreated);
+		int randomNumber = Random.Range (0, 99999999);
+		networkMatch.CreateMatch("Game"+randomNumber, 2, true, "" , OnMatchCreated);
 	}
 
 	void OnMatchCreated(CreateMatchResponse response)
