@@ -15,15 +15,14 @@ public class everySecond : MonoBehaviour
     {
         m_Renderer = GetComponent<SpriteRenderer>();
         // Random offset of 0 to 9 whole seconds plus up to 0.05 s keeps objects out of step.
-        sync = Random.RandomRange(0, 0.05f) + (int)Random.Range(0, 10);
+        sync = Random.RandomRange(0, 0.05f) + Random.Range(0, 10);
         originPosition = gameObject.transform.position;
     }
 
     // Update is called once per frame
     void Update()
     {
-        float time = Time.time;
-        float timePartially = (time + sync) / 1;
+        float timePartially = Time.time + sync;
         // Animate the sprite.
         m_Renderer.sprite = m_Sprites[(int)timePartially % 2] ;
         // The bob peaks twice a second: sqrt of |sin| gives rounded tops and sharp bounces.
